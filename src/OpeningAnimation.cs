@@ -55,13 +55,14 @@ public class OpeningAnimation : MonoBehaviour
 
     /// <summary>
     /// Only skippable clusters react. The running coroutine is stopped and the same cluster is
-    /// replayed in skip mode. MoveNext advances that replay only up to its first yield.
+    /// replayed in skip mode as the current coroutine.
     /// </summary>
     public void ClickSkip(){
         Debug.Log( "skip" );
         if( currentClusterType == "skippable" ) {
             StopCoroutine( currentCoroutine );
-            ClusterProcess( currentCluster, true ).MoveNext();
+            currentCoroutine = ClusterProcess( currentCluster, true );
+            StartCoroutine( currentCoroutine );
         }
     }
 
@@ -209,6 +210,11 @@ public class OpeningAnimation : MonoBehaviour
             // Keeps spriteParent drawn above its siblings after each element.
             spriteParent.transform.SetAsLastSibling();
         }
+        // Only the cluster that is still current releases the sequence, not a thread cluster that
+        // ends after the next one started.
+        if( cluster == currentCluster ) {
+            currentCoroutine = null;
+        }
     }
     
     /// <summary>
@@ -328,7 +334,7 @@ public class OpeningAnimation : MonoBehaviour
                 float to = float.Parse( element.Attribute( "to" ).Value );
                 
                 if( isSkipMode == false ) {
-                    TweenAlpha.Begin( targetObject, time, to );
+                    TweenAlpha.Begin( targetObject, time, to ).animationCurve = curve;
                 } else {
                     // Disables any running alpha tween so it cannot overwrite the value set below.
                     // A CanvasGroup takes priority over the Graphic's colour.
@@ -352,7 +358,7 @@ public class OpeningAnimation : MonoBehaviour
                 // the target.
                 Vector2 position = new Vector3( float.Parse( element.Attribute( "tox" ).Value ), float.Parse( element.Attribute( "toy" ).Value ) );
                 if( isSkipMode == false ) {
-                    TweenPosition.Begin( targetObject, time, position );
+                    TweenPosition.Begin( targetObject, time, position ).animationCurve = curve;
                 } else {
                     targetObject.GetComponent<RectTransform>().anchoredPosition = position;
                 }
@@ -361,7 +367,7 @@ public class OpeningAnimation : MonoBehaviour
             case "scale":
                 Vector3 scale = new Vector3( float.Parse( element.Attribute( "tox" ).Value ), float.Parse( element.Attribute( "toy" ).Value ), 1 );
                 if( isSkipMode == false ) {
-                    TweenScale.Begin( targetObject, time, scale );
+                    TweenScale.Begin( targetObject, time, scale ).animationCurve = curve;
                 } else {
                     targetObject.transform.localScale = scale;
                 }

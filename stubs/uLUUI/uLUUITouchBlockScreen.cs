@@ -1,0 +1,17 @@
+// Stand-in for the uLUUI UI library's touch-blocking screen.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class uLUUITouchBlockScreen {
+    /// <summary>
+    /// A screen-filling UI object under parent: an Image of the colour and a Button that swallows
+    /// touches.
+    /// </summary>
+    public static GameObject Create( GameObject parent, Color color ) {
+        GameObject screen = new GameObject( "TouchBlockScreen", typeof( RectTransform ) );
+        screen.transform.SetParent( parent.transform );
+        screen.AddComponent<Image>().color = color;
+        screen.AddComponent<Button>();
+        return screen;
+    }
+}
