@@ -28,9 +28,9 @@ public struct Color {
 }
 
 public struct Rect {
-    public float x, y, width, height;
+    public float width, height;
 
-    public Rect( float x, float y, float width, float height ) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    public Rect( float x, float y, float width, float height ) { this.width = width; this.height = height; }
 }
 
 public struct Keyframe {
