@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
@@ -224,7 +225,7 @@ public class OpeningAnimation : MonoBehaviour
         if( node.Attribute( tag ) == null ) {
             return defaultValue;
         } else {
-            return float.Parse( node.Attribute( tag ).Value );
+            return float.Parse( node.Attribute( tag ).Value, CultureInfo.InvariantCulture );
         }
     }
 
@@ -321,7 +322,7 @@ public class OpeningAnimation : MonoBehaviour
     
     private void Action( XElement element, GameObject targetObject, bool isSkipMode ) {
         // A duration is required even in skip mode.
-        float time = float.Parse( element.Attribute( "duration" ).Value );
+        float time = float.Parse( element.Attribute( "duration" ).Value, CultureInfo.InvariantCulture );
         AnimationCurve curve = null;
         if( element.Attribute( "curve" ) == null ) {
             curve = AnimationCurve.Linear( 0f, 0f, 1f, 1f );
@@ -331,7 +332,7 @@ public class OpeningAnimation : MonoBehaviour
         
         switch( element.Attribute( "name" ).Value ) {
             case "alpha":
-                float to = float.Parse( element.Attribute( "to" ).Value );
+                float to = float.Parse( element.Attribute( "to" ).Value, CultureInfo.InvariantCulture );
                 
                 if( isSkipMode == false ) {
                     TweenAlpha.Begin( targetObject, time, to ).animationCurve = curve;
@@ -356,7 +357,7 @@ public class OpeningAnimation : MonoBehaviour
             case "position":
                 // The Vector3 converts to Vector2, dropping z. Skip mode needs a RectTransform on
                 // the target.
-                Vector2 position = new Vector3( float.Parse( element.Attribute( "tox" ).Value ), float.Parse( element.Attribute( "toy" ).Value ) );
+                Vector2 position = new Vector3( float.Parse( element.Attribute( "tox" ).Value, CultureInfo.InvariantCulture ), float.Parse( element.Attribute( "toy" ).Value, CultureInfo.InvariantCulture ) );
                 if( isSkipMode == false ) {
                     TweenPosition.Begin( targetObject, time, position ).animationCurve = curve;
                 } else {
@@ -365,7 +366,7 @@ public class OpeningAnimation : MonoBehaviour
                 break;
 
             case "scale":
-                Vector3 scale = new Vector3( float.Parse( element.Attribute( "tox" ).Value ), float.Parse( element.Attribute( "toy" ).Value ), 1 );
+                Vector3 scale = new Vector3( float.Parse( element.Attribute( "tox" ).Value, CultureInfo.InvariantCulture ), float.Parse( element.Attribute( "toy" ).Value, CultureInfo.InvariantCulture ), 1 );
                 if( isSkipMode == false ) {
                     TweenScale.Begin( targetObject, time, scale ).animationCurve = curve;
                 } else {

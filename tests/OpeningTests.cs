@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using LanmeTia.Billing;
 using NovelData;
@@ -10,6 +11,7 @@ public class OpeningTests : SceneTest {
 
     [Fact]
     public void PlaysTheOpeningToItsEnd() {
+        CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
         Serve();
         TitleScene scene = new TitleScene( Resources.Load<TextAsset>( "opening" ).text );
 

@@ -3,10 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public static class uLUUITouchBlockScreen {
-    /// <summary>
-    /// A screen-filling UI object under parent: an Image of the colour and a Button that swallows
-    /// touches.
-    /// </summary>
     public static GameObject Create( GameObject parent, Color color ) {
         GameObject screen = new GameObject( "TouchBlockScreen", typeof( RectTransform ) );
         screen.transform.SetParent( parent.transform );
