@@ -107,7 +107,7 @@ public class SettingsPanel : MonoBehaviour {
 
         // If the language changed while the panel was open, the novel reloads in the new language.
         if( MultiLanguageNovelController.Instance != null && languageOnAwake != LULocalization.GetLanguage() ) {
-            MultiLanguageNovelController.Instance.ChangeLaunguageAndReload();
+            MultiLanguageNovelController.Instance.ChangeLanguageAndReload();
         }
     }
 }

@@ -16,7 +16,7 @@ public class MultiLanguageNovelController : MonoBehaviour {
         Instance = null;
     }
 
-    public void ChangeLaunguageAndReload() {
+    public void ChangeLanguageAndReload() {
         Application.LoadLevel( Application.loadedLevelName );
     }
 }
