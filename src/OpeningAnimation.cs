@@ -317,7 +317,7 @@ public class OpeningAnimation : MonoBehaviour
 
         float x = ParseFloatAttribute(node, "x", 0);
         float y = ParseFloatAttribute(node, "y", 0);
-        imageObject.GetComponent<RectTransform>().anchoredPosition = new Vector3(x, y);
+        imageObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
     }
     
     private void Action( XElement element, GameObject targetObject, bool isSkipMode ) {
@@ -355,9 +355,8 @@ public class OpeningAnimation : MonoBehaviour
                 break;
 
             case "position":
-                // The Vector3 converts to Vector2, dropping z. Skip mode needs a RectTransform on
-                // the target.
-                Vector2 position = new Vector3( float.Parse( element.Attribute( "tox" ).Value, CultureInfo.InvariantCulture ), float.Parse( element.Attribute( "toy" ).Value, CultureInfo.InvariantCulture ) );
+                // Skip mode needs a RectTransform on the target.
+                Vector2 position = new Vector2( float.Parse( element.Attribute( "tox" ).Value, CultureInfo.InvariantCulture ), float.Parse( element.Attribute( "toy" ).Value, CultureInfo.InvariantCulture ) );
                 if( isSkipMode == false ) {
                     TweenPosition.Begin( targetObject, time, position ).animationCurve = curve;
                 } else {
